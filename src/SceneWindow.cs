@@ -1,0 +1,205 @@
+using GameAnalyticsSDK;
+using UnityEngine;
+
+public class SceneWindow : UIWindowBase
+{
+    private int CoinCount;
+    private float SavePerTime;
+    private float StartTouchTime;
+    private bool IsLongPress;
+    private Vector3 Efx_pos = new Vector3(0.0f, 230f, -4000f);
+    private Vector3 Efx_pos_move = new Vector3(0.0f, 50f, 0.0f);
+    private float Efx_movetime = 0.2f;
+    private float Efx_alphatime = 1f;
+    private int fly_eff = 1;
+
+    public SceneWindow()
+    {
+    }
+
+    public override void OnClose()
+    {
+        GlobalEvent.RemoveEvent((System.Enum) Enums.Game.StartGame, new EventHandle(this.StartGame));
+        GlobalEvent.RemoveEvent((System.Enum) Enums.Game.Win, new EventHandle(this.Win));
+        GlobalEvent.RemoveEvent((System.Enum) Enums.Game.Lost, new EventHandle(this.Lost));
+        GlobalEvent.RemoveEvent((System.Enum) Enums.Game.Restart, new EventHandle(this.Restart));
+        GlobalEvent.RemoveEvent((System.Enum) Enums.PlayerProperty.ChangeGold, new EventHandle(this.Update_PlayerProperty));
+    }
+
+    public override void OnOpen()
+    {
+        GameAnalytics.Initialize();
+        GameAnalytics.NewDesignEvent("start_game");
+        GlobalEvent.AddEvent((System.Enum) Enums.Game.StartGame, new EventHandle(this.StartGame));
+        GlobalEvent.AddEvent((System.Enum) Enums.Game.Win, new EventHandle(this.Win));
+        GlobalEvent.AddEvent((System.Enum) Enums.Game.Lost, new EventHandle(this.Lost));
+        GlobalEvent.AddEvent((System.Enum) Enums.Game.Restart, new EventHandle(this.Restart));
+        GlobalEvent.AddEvent((System.Enum) Enums.PlayerProperty.ChangeGold, new EventHandle(this.Update_PlayerProperty));
+        this.Update_PlayerProperty((object[]) null);
+        this.AddLongPressListener("touch", new InputEventHandle<InputUILongPressEvent>(this.OneTouchLong));
+        this.AddOnClickListener("btn_skin", new InputEventHandle<InputUIOnClickEvent>(this.Btn_skin));
+        this.IsLongPress = false;
+        Timer.AddTimer(0.1f, false, 999999, "game_time", new TimerCallBack(this.Game_100MS));
+        Timer.AddTimer(0.02f, false, 999999, "auto_coin", new TimerCallBack(this.Game_20MS));
+        GlobalEvent.AddEvent((System.Enum) ClickEvent.ON_FLY, (EventHandle) (a => this.GetGameObject("fly_eff").SetActive(true)));
+        GlobalEvent.AddEvent((System.Enum) ClickEvent.ON_FLY_END, (EventHandle) (a => this.GetGameObject("fly_eff").SetActive(false)));
+        GlobalEvent.AddEvent((System.Enum) Enums.Game.EFX_COOL, new EventHandle(this.fun_EFX_COOL));
+        GlobalEvent.AddEvent((System.Enum) Enums.Game.EFX_WON, new EventHandle(this.fun_EFX_WON));
+        GlobalEvent.AddEvent((System.Enum) Enums.Game.EFX_AMA, new EventHandle(this.fun_EFX_AMA));
+        GlobalEvent.AddEvent((System.Enum) Enums.Game.Update_Score, new EventHandle(this.fun_MoreGetCheck));
+        GlobalEvent.AddEvent((System.Enum) Enums.Game.ResetScore, new EventHandle(this.fun_ResetScore));
+        this.SavePerTime = DataManager.GetData("other_config").GetLineFromKey("absorb_time").GetFloat("value");
+        this.SetActive("btn_ad", false);
+    }
+
+    private void fun_EFX_COOL(object[] args = null)
+    {
+        this.MoreGetEfx(this.GetGameObject("moreget_cool"));
+    }
+
+    private void fun_EFX_WON(object[] args = null)
+    {
+        this.MoreGetEfx(this.GetGameObject("moreget_won"));
+    }
+
+    private void fun_EFX_AMA(object[] args = null)
+    {
+        this.MoreGetEfx(this.GetGameObject("moreget_ama"));
+    }
+
+    private void MoreGetEfx(GameObject go)
+    {
+        go.SetActive(true);
+        AnimSystem.UguiAlpha(go, new float?(0.0f), 0.0f, 0.01f);
+        go.transform.localPosition = this.Efx_pos;
+        AnimSystem.StopAnim(go, false);
+        AnimSystem.UguiAlpha(go, new float?(0.0f), 1f, this.Efx_movetime);
+        AnimSystem.Move(go, new Vector3?(go.transform.localPosition), go.transform.localPosition + this.Efx_pos_move, 0.0f, this.Efx_movetime);
+        Timer.DelayCallBack(this.Efx_movetime + 0.8f, (TimerCallBack) (b => AnimSystem.UguiAlpha(go, new float?(1f), 0.01f, this.Efx_alphatime * 0.3f)), new object[0]);
+    }
+
+    private void fun_MoreGetCheck(object[] args = null)
+    {
+        if (!this.IsLongPress)
+            return;
+        ++this.CoinCount;
+    }
+
+    private void fun_ResetScore(object[] args = null)
+    {
+        this.CoinCount = 0;
+    }
+
+    public void Game_100MS(object[] l_objs)
+    {
+        if (!this.GetGameObject("fly_eff").activeSelf)
+            return;
+        UGUITool.set_icon(this.GetImage("fly_eff"), ("speed_line0" + this.fly_eff), false);
+        ++this.fly_eff;
+        if (this.fly_eff <= 3)
+            return;
+        this.fly_eff = 1;
+    }
+
+    public void Game_20MS(object[] l_objs)
+    {
+        if (!this.IsLongPress || (double) UnityEngine.Time.realtimeSinceStartup - (double) this.StartTouchTime < (double) this.SavePerTime)
+            return;
+        this.StartTouchTime = UnityEngine.Time.realtimeSinceStartup;
+        GlobalEvent.DispatchEvent((System.Enum) ClickEvent.ON_CLICK);
+    }
+
+    private void OneTouchLong(InputUILongPressEvent e)
+    {
+        if (!CCGame.GetInstence().IsGameing)
+        {
+            this.IsLongPress = false;
+        }
+        else
+        {
+            if (e.m_LongPressType == InputUIEventType.PressDown)
+            {
+                this.StartTouchTime = 0.0f;
+                this.IsLongPress = true;
+                this.CoinCount = 0;
+                GlobalEvent.DispatchEvent((System.Enum) Enums.Game.TOUCH_START);
+            }
+            if (e.m_LongPressType != InputUIEventType.PressUp)
+                return;
+            if ((double) UnityEngine.Time.realtimeSinceStartup - (double) this.StartTouchTime >= (double) this.SavePerTime)
+            {
+                this.StartTouchTime = UnityEngine.Time.realtimeSinceStartup;
+                GlobalEvent.DispatchEvent((System.Enum) ClickEvent.ON_CLICK);
+            }
+            this.IsLongPress = false;
+            if (this.CoinCount >= 21)
+            {
+                AudioManager.PlaySound2D("effect");
+                GlobalEvent.DispatchEvent((System.Enum) Enums.Game.EFX_AMA);
+            }
+            else if (this.CoinCount >= 11)
+            {
+                AudioManager.PlaySound2D("effect");
+                GlobalEvent.DispatchEvent((System.Enum) Enums.Game.EFX_WON);
+            }
+            else if (this.CoinCount >= 5)
+            {
+                AudioManager.PlaySound2D("effect");
+                GlobalEvent.DispatchEvent((System.Enum) Enums.Game.EFX_COOL);
+            }
+            this.CoinCount = 0;
+            UnityEngine.Debug.Log((object) "TOUCH_END=========");
+            GlobalEvent.DispatchEvent((System.Enum) Enums.Game.TOUCH_END);
+        }
+    }
+
+    private void OneTouch(InputUIOnClickEvent e)
+    {
+        UnityEngine.Debug.Log((object) "单次点击==");
+        GlobalEvent.DispatchEvent((System.Enum) ClickEvent.ON_CLICK);
+    }
+
+    public override void OnRefresh()
+    {
+    }
+
+    private void StartGame(object[] args = null)
+    {
+        GameModel.isShowGameADbtn = false;
+        this.Update_ADBtn();
+    }
+
+    private void Restart(object[] args = null)
+    {
+        GameModel.isShowGameADbtn = true;
+        this.Update_ADBtn();
+    }
+
+    private void Lost(object[] args = null)
+    {
+        GameModel.isShowGameADbtn = true;
+        this.Update_ADBtn();
+    }
+
+    private void Win(object[] args = null)
+    {
+        GameModel.isShowGameADbtn = true;
+        this.Update_ADBtn();
+    }
+
+    private void Update_PlayerProperty(object[] args = null)
+    {
+        this.SetActive("img_redp", PlayerModel.HaveNewSkin());
+    }
+
+    private void Update_ADBtn()
+    {
+        this.SetActive("btn_skin", GameModel.isShowGameADbtn);
+        this.SetActive("btn_ad", false);
+    }
+
+    private void Btn_skin(InputUIOnClickEvent inputEvent)
+    {
+        UIManager.OpenUIWindow<ChooseSkinWindow>();
+    }
+}
