@@ -1,5 +1,4 @@
 using UnityEngine;
-using Enums;
 
 /// <summary>
 /// 广告事件

@@ -4,27 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UpArpuAds.Api;
 
-public class GAMgr : MonoBehaviour {
-
-    void Start(){
-        GameAnalytics.Initialize();
-        GameAnalytics.NewDesignEvent("start_game");
-    }
-}
-
-public class GlobalTimer  : MonoBehaviour 
-{
-    public static float curTime=0;
-    void Start()
-    {
-        DontDestroyOnLoad(this);
-    }
-    void Update()
-    {
-        curTime += Time.deltaTime;
-    }
-}
-
 public class InvAd : UpArpuInterstitialAdListener  
 {
     private static InvAd instance;

@@ -118,7 +118,7 @@ public class UparpuInterAdHelper
         int bigstageid = GameModel.GetBigStageId();//大
         Debug.Log("小关继续 尝试触发广告(关卡广告)(" + bigstageid + ")(" + stageid + ")");
         string key_lastshowtime = "showRoundInterAd";
-        long lastshowtime = PlayerPrefs.HasKey(key_lastshowtime) ? (long)PlayerPrefs.GetFloat(key_lastshowtime) : 0;
+        long lastshowtime = PlayerPrefs.HasKey(key_lastshowtime) ? long.Parse(PlayerPrefs.GetString(key_lastshowtime)) : 0;
         string key_bigstageid = "showadbiglevel";
         long val_bigstageid = PlayerPrefs.HasKey(key_bigstageid) ? PlayerPrefs.GetInt(key_bigstageid) : -1;
         long nowtime_tamp = System.DateTime.Now.Ticks;
@@ -139,7 +139,7 @@ public class UparpuInterAdHelper
         }
         if (canshow)
         {
-            PlayerPrefs.SetFloat(key_lastshowtime, nowtime_tamp_midm);//更新最后更新时间
+            PlayerPrefs.SetString(key_lastshowtime, nowtime_tamp_midm.ToString());//更新最后更新时间
             PlayerPrefs.SetInt(key_bigstageid, bigstageid);//更新大关卡id
             PlayerPrefs.Save();
             UpArpuInterstitialAd.Instance.showInterstitialAd(interid);

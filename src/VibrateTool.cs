@@ -1,0 +1,17 @@
+using UnityEngine;
+
+/// <summary>
+/// 震动 设置里关掉时不震
+/// </summary>
+public class VibrateTool
+{
+    public static bool isonvibrate = PlayerModel.GetVibrate();
+
+    public static void Play(long milliseconds)
+    {
+        if (isonvibrate)
+        {
+            Handheld.Vibrate();
+        }
+    }
+}
