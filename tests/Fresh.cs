@@ -4,10 +4,23 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using Xunit;
 
 public static class Fresh
 {
+    /// <summary>
+    /// In-process tests (the rules) save into a folder of their own too.
+    /// </summary>
+    [ModuleInitializer]
+    internal static void UseOwnSaveFolder()
+    {
+        if (Environment.GetEnvironmentVariable("GAME_SAVE_DIR") == null)
+        {
+            Environment.SetEnvironmentVariable("GAME_SAVE_DIR", NewSaveDir());
+        }
+    }
+
     public static int Main(string[] args)
     {
         int dot = args[0].LastIndexOf('.');

@@ -50,21 +50,32 @@ public class UIBase : MonoBehaviour
     /// </summary>
     public GameObject GetGameObject(string name)
     {
+        foreach (Transform element in Elements(transform))
+        {
+            if (element.name == name)
+            {
+                return element.gameObject;
+            }
+        }
+        return null;
+    }
+
+    /// <summary>
+    /// The root and all below it, nearest first.
+    /// </summary>
+    internal static IEnumerable<Transform> Elements(Transform root)
+    {
         Queue<Transform> queue = new Queue<Transform>();
-        queue.Enqueue(transform);
+        queue.Enqueue(root);
         while (queue.Count > 0)
         {
             Transform current = queue.Dequeue();
-            if (current.name == name)
-            {
-                return current.gameObject;
-            }
+            yield return current;
             for (int i = 0; i < current.childCount; i++)
             {
                 queue.Enqueue(current.GetChild(i));
             }
         }
-        return null;
     }
 
     public Text GetText(string name)

@@ -94,11 +94,11 @@ public static class UIManager
             {
                 continue;
             }
-            foreach (GameObject element in Elements(window.transform, name))
+            foreach (Transform element in UIBase.Elements(window.transform))
             {
-                if (--index == 0)
+                if (element.name == name && element.gameObject.activeInHierarchy && --index == 0)
                 {
-                    return element;
+                    return element.gameObject;
                 }
             }
         }
@@ -129,27 +129,5 @@ public static class UIManager
         window.RemoveAllListener();
         s_open.Remove(window);
         GameObjectManager.DestroyGameObjectByPool(window.gameObject);
-    }
-
-    private static IEnumerable<GameObject> Elements(Transform root, string name)
-    {
-        Queue<Transform> queue = new Queue<Transform>();
-        queue.Enqueue(root);
-        while (queue.Count > 0)
-        {
-            Transform current = queue.Dequeue();
-            if (!current.gameObject.activeInHierarchy)
-            {
-                continue;
-            }
-            if (current.name == name)
-            {
-                yield return current.gameObject;
-            }
-            for (int i = 0; i < current.childCount; i++)
-            {
-                queue.Enqueue(current.GetChild(i));
-            }
-        }
     }
 }
