@@ -307,6 +307,8 @@ public class PlayerModel
             SetSkin(curtryid);
         }
         Gold = RecordManager.GetIntRecord("PlayerInfo","Gold",0);
+        SetMusic(GetMusic());
+        SetVibrate(GetVibrate());
     }
 
     private static int Gold = 0;

@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class VibrateTool
 {
-    public static bool isonvibrate = PlayerModel.GetVibrate();
+    public static bool isonvibrate = true;
 
     public static void Play(long milliseconds)
     {
