@@ -18,6 +18,7 @@ public class LoseTests
         PlayTests.ClearStage();
         BoxCollider box = Hit();
         Assert.True(GameObject.Find("scene/efx_baoza_01").activeSelf);
+        Assert.Equal("failure", GameObject.Find("player").GetComponent<Animator>().stateName);
         Assert.Null(UIManager.GetUI<RelifeWindow>());
         Host.Wait(1.1f);
         RelifeWindow relife = UIManager.GetUI<RelifeWindow>();

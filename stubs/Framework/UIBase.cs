@@ -16,14 +16,11 @@ public enum InputUIEventType
 
 public class InputUIOnClickEvent
 {
-    public string m_name;
     public string m_pram;
 }
 
 public class InputUILongPressEvent
 {
-    public string m_name;
-    public string m_pram;
     public InputUIEventType m_LongPressType;
 }
 
@@ -118,9 +115,9 @@ public class UIBase : MonoBehaviour
         m_listeners.Add(new Listener { element = GetGameObject(name), onClick = callback, pram = parm });
     }
 
-    public void AddLongPressListener(string name, InputEventHandle<InputUILongPressEvent> callback, string parm = null)
+    public void AddLongPressListener(string name, InputEventHandle<InputUILongPressEvent> callback)
     {
-        m_listeners.Add(new Listener { element = GetGameObject(name), onLongPress = callback, pram = parm });
+        m_listeners.Add(new Listener { element = GetGameObject(name), onLongPress = callback });
     }
 
     public void RemoveAllListener()
@@ -163,12 +160,12 @@ public class UIBase : MonoBehaviour
             if (type == InputUIEventType.Click && listener.onClick != null)
             {
                 handled = true;
-                listener.onClick(new InputUIOnClickEvent { m_name = element.name, m_pram = listener.pram });
+                listener.onClick(new InputUIOnClickEvent { m_pram = listener.pram });
             }
             else if (type != InputUIEventType.Click && listener.onLongPress != null)
             {
                 handled = true;
-                listener.onLongPress(new InputUILongPressEvent { m_name = element.name, m_pram = listener.pram, m_LongPressType = type });
+                listener.onLongPress(new InputUILongPressEvent { m_LongPressType = type });
             }
         }
         return handled;

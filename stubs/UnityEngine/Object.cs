@@ -43,11 +43,6 @@ namespace UnityEngine
         public static void DontDestroyOnLoad(Object target)
         {
         }
-
-        public override string ToString()
-        {
-            return name;
-        }
     }
 
     public sealed class GameObject : Object
