@@ -12,8 +12,8 @@ public static class AudioManager
         Debug.Log("Audio: music " + musicName + (isLoop ? " (loop)" : "") + " at volume " + s_MusicVolume * volumeScale);
     }
 
-    public static void PlaySound2D(string soundName, float volumeScale = 1f)
+    public static void PlaySound2D(string soundName)
     {
-        Debug.Log("Audio: sound " + soundName + " at volume " + s_SoundVolume * volumeScale);
+        Debug.Log("Audio: sound " + soundName + " at volume " + s_SoundVolume);
     }
 }

@@ -12,7 +12,7 @@ public static class GameObjectManager
     private static readonly Dictionary<string, Type> s_types = new Dictionary<string, Type>();
     private static GameObject s_poolRoot;
 
-    public static GameObject CreateGameObjectByPool(string name, GameObject parent = null, bool isSetActive = true)
+    public static GameObject CreateGameObjectByPool(string name, GameObject parent = null)
     {
         List<GameObject> pooled;
         GameObject go;
@@ -27,16 +27,16 @@ public static class GameObjectManager
             s_poolNames[go] = name;
         }
         go.transform.SetParent(parent == null ? null : parent.transform);
-        go.SetActive(isSetActive);
+        go.SetActive(true);
         return go;
     }
 
     /// <summary>
     /// Answers on a later frame.
     /// </summary>
-    public static void CreateGameObjectByPoolAsync(string name, Action<GameObject> callBack, GameObject parent = null, bool isSetActive = true)
+    public static void CreateGameObjectByPoolAsync(string name, Action<GameObject> callBack)
     {
-        Timer.DelayCallBack(0f, objs => callBack(CreateGameObjectByPool(name, parent, isSetActive)));
+        Timer.DelayCallBack(0f, objs => callBack(CreateGameObjectByPool(name)));
     }
 
     /// <summary>

@@ -7,7 +7,6 @@ public delegate void TimerCallBack(params object[] objs);
 
 public class TimerEvent
 {
-    internal string m_timerName;
     internal float m_spaceTime;
     internal float m_nextTime;
     internal int m_callBackCount;
@@ -28,7 +27,6 @@ public static class Timer
         FrameworkTicker.Ensure();
         TimerEvent timer = new TimerEvent
         {
-            m_timerName = timerName,
             m_spaceTime = spaceTime,
             m_nextTime = Time.time + spaceTime,
             m_callBackCount = callBackCount,
