@@ -89,13 +89,13 @@ public static class Host
         Image image = element.GetComponent<Image>();
         Slider slider = element.GetComponent<Slider>();
         InputField input = element.GetComponent<InputField>();
+        Graphic graphic = element.GetComponent<Graphic>();
         string shown = text != null ? "\"" + text.text + "\""
             : image != null ? "image " + (image.sprite != null ? image.sprite.name : "-") + (image.fillAmount < 1f ? string.Format(CultureInfo.InvariantCulture, " fill {0:F2}", image.fillAmount) : "")
             : slider != null ? string.Format(CultureInfo.InvariantCulture, "slider {0:F2}", slider.value)
             : input != null ? "input \"" + input.text + "\""
             : element.GetComponent<Button>() != null ? "button"
-            : element.GetComponent<Graphic>() != null ? "area" : null;
-        Graphic graphic = element.GetComponent<Graphic>();
+            : graphic != null ? "area" : null;
         if (shown != null && graphic != null && graphic.alpha < 0.99f)
         {
             shown += string.Format(CultureInfo.InvariantCulture, " alpha {0:F2}", graphic.alpha);

@@ -215,7 +215,7 @@ public class PlayTests
         Assert.EndsWith(coin, gold.GetComponent<Renderer>().material.mainTexture.name);
     }
 
-    private static string[] Obstacles(string ring)
+    internal static string[] Obstacles(string ring)
     {
         return Active(ring).Select(o => o.name + " " + System.Math.Round(o.localEulerAngles.y)).ToArray();
     }

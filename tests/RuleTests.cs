@@ -172,25 +172,13 @@ public class RuleTests
         Host.Execute("type xiaoguan 3");
         Host.Execute("click load_config");
         Assert.Equal(3, CCGame.GetInstence().GetMiniStageCount());
-        // level_config rows 11 (inner ring) and 12 (outer ring): LENGTH@POSITION.
-        Assert.Equal(new[] { "nei-20@0", "nei-20@120", "nei-20@240" }, Obstacles("nei"));
-        Assert.Equal(new[] { "wai-40@90" }, Obstacles("wai"));
+        // level_config rows 11 (inner ring) and 12 (outer ring): LENGTH POSITION.
+        Assert.Equal(new[] { "nei-20 0", "nei-20 120", "nei-20 240" }, PlayTests.Obstacles("OldIsland/all_obstacle/nei"));
+        Assert.Equal(new[] { "wai-40 90" }, PlayTests.Obstacles("OldIsland/all_obstacle/wai"));
         SavedTests.Shoot(1f);
         int coins = CCGame.GetInstence().NowCoin;
         Assert.InRange(coins, 1, 35);
         Assert.Equal((72 + coins) * 100 / 108, GameModel.GetGameProgress());
-    }
-
-    private static List<string> Obstacles(string ring)
-    {
-        List<string> obstacles = new List<string>();
-        Transform all = GameObject.Find("OldIsland/all_obstacle/" + ring).transform;
-        for (int i = 0; i < all.childCount; i++)
-        {
-            Transform obstacle = all.GetChild(i);
-            obstacles.Add(obstacle.name + "@" + (int)Math.Round(obstacle.localEulerAngles.y));
-        }
-        return obstacles;
     }
 
     [Fact]

@@ -143,8 +143,7 @@ public class SavedTests
     /// </summary>
     internal static void Shoot(float seconds)
     {
-        Host.Execute("press touch");
-        Host.Execute("release touch");
+        PlayTests.Fire();
         Host.Wait(0.2f);
         Host.Execute("press touch");
         Host.Wait(seconds);
