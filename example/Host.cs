@@ -66,7 +66,8 @@ public static class Host
     }
 
     /// <summary>
-    /// Each open window with its active elements: texts, sprites, fills, values and buttons.
+    /// Each open window with its active elements: texts, sprites, fills, values and buttons; then whether the
+    /// island's shot line is clear or which obstacle blocks it.
     /// </summary>
     public static string Show()
     {
@@ -75,6 +76,13 @@ public static class Host
         {
             screen.Append("== ").Append(window.name).Append('\n');
             ShowElements(window.transform, screen);
+        }
+        GameObject from = GameObject.Find("OldIsland/line_from"), to = GameObject.Find("OldIsland/line_to");
+        if (from != null && to != null)
+        {
+            RaycastHit hit;
+            bool blocked = Physics.Raycast(from.transform.position, to.transform.position - from.transform.position, out hit);
+            screen.Append("== OldIsland\n  shot line: ").Append(blocked ? "blocked by " + hit.collider.transform.parent.name : "clear").Append('\n');
         }
         return screen.ToString();
     }

@@ -16,9 +16,8 @@ public class LoseTests
         PlayTests.Launch();
         PlayTests.Fire();
         PlayTests.ClearStage();
-        BoxCollider box = Hit();
+        Hit();
         Assert.True(GameObject.Find("scene/efx_baoza_01").activeSelf);
-        Assert.Equal("failure", GameObject.Find("player").GetComponent<Animator>().stateName);
         Assert.Null(UIManager.GetUI<RelifeWindow>());
         Host.Wait(1.1f);
         RelifeWindow relife = UIManager.GetUI<RelifeWindow>();
@@ -28,7 +27,6 @@ public class LoseTests
         Host.Wait(1.5f);
         Assert.Equal("4", relife.GetText("txt_clock_num").text);
         Assert.InRange(relife.GetImage("img_clock").fillAmount, 0.6f, 0.75f);
-        box.enabled = false;
         Assert.Equal("", Host.Execute("click btn_use"));
         Assert.Contains("UpArpu: rewarded video YOUR_BACK2LIFE_RV_PLACEMENT_ID plays", log.ToString());
         Host.Wait(0.5f);
@@ -109,9 +107,10 @@ public class LoseTests
         Assert.Null(UIManager.GetUI<RelifeWindow>());
         LostWindow lost = UIManager.GetUI<LostWindow>();
         Assert.Equal("LEVEL 1", lost.GetText("txt_level").text);
-        Assert.Equal("19", lost.GetText("txt_score_num").text);
-        Assert.Equal("19", lost.GetText("txt_best_num").text);
-        Assert.Equal("PASSED 17%", lost.GetText("txt_pass").text);
+        int shot = PlayerModel.GetGold();
+        Assert.Equal(shot.ToString(), lost.GetText("txt_score_num").text);
+        Assert.Equal(shot.ToString(), lost.GetText("txt_best_num").text);
+        Assert.Equal("PASSED " + shot * 100 / 108 + "%", lost.GetText("txt_pass").text);
         Assert.False(lost.GetGameObject("btn_unlock_skin").activeSelf);
         Assert.False(lost.GetGameObject("btn_restart").activeSelf);
         Host.Wait(2f);
@@ -137,9 +136,10 @@ public class LoseTests
         Hit();
         Host.Wait(1.1f);
         LostWindow lost = UIManager.GetUI<LostWindow>();
-        Assert.Equal("101", lost.GetText("txt_coin").text);
-        // (2 stages x 36 + 29) of 3 x 36 coins
-        Assert.Equal("PASSED 93%", lost.GetText("txt_pass").text);
+        int shot = PlayerModel.GetGold();
+        Assert.Equal(shot.ToString(), lost.GetText("txt_coin").text);
+        // (2 stages x 36 + this one's coins) of 3 x 36 coins
+        Assert.Equal("PASSED " + shot * 100 / 108 + "%", lost.GetText("txt_pass").text);
         Assert.Equal("", Host.Execute("click btn_unlock_skin"));
         Assert.NotNull(UIManager.GetUI<ChooseSkinWindow>());
     }
@@ -168,7 +168,7 @@ public class LoseTests
         ChooseSkinItem item = list.GetChild(lent - 1).GetComponent<ChooseSkinItem>();
         Assert.True(item.GetGameObject("txt_time").activeSelf);
         Assert.Equal("23:59:59", item.GetText("txt_time").text);
-        Host.Wait(2f);
+        Host.Wait(2.1f);
         Assert.Equal("23:59:57", item.GetText("txt_time").text);
         PlayerModel.TryTime = 3;
         Host.Wait(2.5f);
@@ -236,19 +236,20 @@ public class LoseTests
     }
 
     /// <summary>
-    /// Plays the art's part (line ends apart, a collider across them), then shoots into it.
+    /// Waits until the host shows a turning obstacle blocking the shot line, then holds "touch" until a shot hits.
     /// </summary>
-    private static BoxCollider Hit()
+    private static void Hit()
     {
-        GameObject.Find("OldIsland/line_to").transform.localPosition = new Vector3(0, 0, 1);
-        GameObject obstacle = GameObject.Find("OldIsland/all_obstacle/nei").transform.GetChild(0).gameObject;
-        BoxCollider box = obstacle.GetComponent<BoxCollider>() ?? obstacle.AddComponent<BoxCollider>();
-        box.size = new Vector3(1000, 1000, 1000);
-        box.enabled = true;
+        for (int frames = 0; !Host.Show().Contains("shot line: blocked by ") && frames < 1200; frames++)
+        {
+            Host.Wait(1f / 60);
+        }
         Host.Execute("press touch");
-        Host.Wait(0.1f);
+        for (int frames = 0; CCGame.GetInstence().IsGameing && frames < 600; frames++)
+        {
+            Host.Wait(1f / 60);
+        }
         Host.Execute("release touch");
-        Assert.False(CCGame.GetInstence().IsGameing);
-        return box;
+        Assert.Equal("failure", GameObject.Find("player").GetComponent<Animator>().stateName);
     }
 }

@@ -141,6 +141,10 @@ public class PlayTests
     private static void StageLoaderStartsTheGivenStageBody()
     {
         Launch();
+        StringWriter log = CaptureLog();
+        LoadStage("", "2");
+        Assert.Contains("System.FormatException", log.ToString());
+        Assert.Equal(1, GameModel.GetSmallStageId());
         LoadStage("3", "2");
         Assert.Equal(2, GameModel.GetSmallStageId());
         AssertLevelShown(3, "bg-France", "coin_3");
@@ -188,7 +192,7 @@ public class PlayTests
     // Shoots n coins in one hold; returns the combo effects shown then (faded in), then lets them fade out.
     private static string EffectsShown(int n)
     {
-        Shoot(n);
+        Shoot(n, true);
         Host.Wait(0.3f);
         SceneWindow scene = UIManager.GetUI<SceneWindow>();
         string shown = string.Join(" ", new[] { "moreget_cool", "moreget_won", "moreget_ama" }.Where(name =>
@@ -263,18 +267,38 @@ public class PlayTests
     }
 
     /// <summary>
-    /// Holds "touch" until n more coins are shot, then lifts the finger.
+    /// Shoots n more coins as a careful player: holds "touch" while no obstacle is near the shot line and lifts
+    /// the finger while one is (or, for one hold, waits for the line to be clear and then holds throughout).
     /// </summary>
-    internal static void Shoot(int n)
+    internal static void Shoot(int n, bool oneHold = false)
     {
         int target = PlayerModel.GetGold() + n;
-        Host.Execute("press touch");
-        for (int frames = 0; PlayerModel.GetGold() < target && frames < 600; frames++)
+        bool pressed = false;
+        for (int frames = 0; PlayerModel.GetGold() < target && frames < 1200; frames++)
         {
+            bool clear = !NearLine(10f);
+            if (clear != pressed && !(oneHold && pressed))
+            {
+                Host.Execute(clear ? "press touch" : "release touch");
+                pressed = clear;
+            }
             Host.Wait(1f / 60);
         }
         Host.Execute("release touch");
         Assert.Equal(target, PlayerModel.GetGold());
+    }
+
+    /// <summary>
+    /// Whether an obstacle is within margin degrees of the shot line: one at position 0 of an unturned ring
+    /// sits on the line (island view) and covers its length in degrees.
+    /// </summary>
+    internal static bool NearLine(float margin)
+    {
+        return GameObject.Find("OldIsland") != null && new[] { "nei", "wai" }.Any(ring => Active("OldIsland/all_obstacle/" + ring).Any(o =>
+        {
+            float angle = System.Math.Abs((o.parent.localEulerAngles.y + o.localEulerAngles.y) % 360f);
+            return System.Math.Min(angle, 360f - angle) < int.Parse(o.name.Substring(4)) / 2f + margin;
+        }));
     }
 
     /// <summary>

@@ -175,10 +175,9 @@ public class RuleTests
         // level_config rows 11 (inner ring) and 12 (outer ring): LENGTH POSITION.
         Assert.Equal(new[] { "nei-20 0", "nei-20 120", "nei-20 240" }, PlayTests.Obstacles("OldIsland/all_obstacle/nei"));
         Assert.Equal(new[] { "wai-40 90" }, PlayTests.Obstacles("OldIsland/all_obstacle/wai"));
-        SavedTests.Shoot(1f);
-        int coins = CCGame.GetInstence().NowCoin;
-        Assert.InRange(coins, 1, 35);
-        Assert.Equal((72 + coins) * 100 / 108, GameModel.GetGameProgress());
+        PlayTests.Fire();
+        PlayTests.Shoot(5);
+        Assert.Equal((72 + 5) * 100 / 108, GameModel.GetGameProgress());
     }
 
     [Fact]

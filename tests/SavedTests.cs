@@ -40,7 +40,8 @@ public class SavedTests
 
         var log = new StringWriter();
         System.Console.SetError(log);
-        Shoot(0.5f);
+        PlayTests.Fire();
+        PlayTests.Shoot(3);
         Assert.Contains("Audio: sound coin at volume 0" + System.Environment.NewLine, log.ToString());
         Assert.DoesNotContain("Handheld.Vibrate", log.ToString());
     }
@@ -62,7 +63,8 @@ public class SavedTests
         Assert.True(VibrateTool.isonvibrate);
         var log = new StringWriter();
         System.Console.SetError(log);
-        Shoot(0.5f);
+        PlayTests.Fire();
+        PlayTests.Shoot(3);
         Assert.Contains("Audio: sound coin at volume 0.9", log.ToString());
         Assert.Contains("Handheld.Vibrate", log.ToString());
     }
@@ -100,8 +102,8 @@ public class SavedTests
         Host.Execute("type daguan 2");
         Host.Execute("type xiaoguan 1");
         Host.Execute("click load_config");
-        Shoot(6.5f);
-        Host.Wait(4f);
+        PlayTests.Fire();
+        PlayTests.ClearStage();
         Assert.Equal(2, GameModel.GetSmallStageId());
         Assert.Equal(136, PlayerModel.GetGold());
         Assert.Equal(36, GameModel.GetMaxScore());
@@ -136,18 +138,6 @@ public class SavedTests
         Host.Wait(0.5f);
         Assert.Equal(236, PlayerModel.GetGold());
         Assert.True(shop.GetGameObject("btn_ad_add_mask").activeSelf);
-    }
-
-    /// <summary>
-    /// The first tap hides the logo; then holding "touch" shoots a coin every absorb_time seconds.
-    /// </summary>
-    internal static void Shoot(float seconds)
-    {
-        PlayTests.Fire();
-        Host.Wait(0.2f);
-        Host.Execute("press touch");
-        Host.Wait(seconds);
-        Host.Execute("release touch");
     }
 
     private static void AssertShown(UIBase window, params string[] names)

@@ -1,8 +1,10 @@
 // Replacement for the Unity framework's GameObjectManager, written from its callers: a pool of objects built
 // from the views (prefabs) under Resources/UI and Resources/Prefabs; a name with no view is a blank placeholder.
-// A view holds one object per line: "PATH : COMPONENTS", PATH "." for the root, a leading '-' = inactive.
+// A view holds one object per line: "PATH : COMPONENTS @ X Y Z * X Y Z", PATH "." for the root, a leading
+// '-' = inactive, then optionally the local position after '@' and the local scale after '*'.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public static class GameObjectManager
@@ -94,7 +96,9 @@ public static class GameObjectManager
                 continue;
             }
             bool inactive = line.StartsWith("-");
-            string[] parts = line.TrimStart('-').Split(new[] { ':' }, 2);
+            string[] scale = line.Split('*');
+            string[] position = scale[0].Split('@');
+            string[] parts = position[0].TrimStart('-').Split(new[] { ':' }, 2);
             string path = parts[0].Trim();
             List<Type> types = new List<Type>();
             if (parts.Length > 1)
@@ -120,9 +124,24 @@ public static class GameObjectManager
                 go = new GameObject(path.Substring(slash + 1), types.ToArray());
                 go.transform.SetParent(parent);
             }
+            if (position.Length > 1)
+            {
+                go.transform.localPosition = ParseVector(position[1]);
+            }
+            if (scale.Length > 1)
+            {
+                go.transform.localScale = ParseVector(scale[1]);
+            }
             go.SetActive(!inactive);
         }
         return root ?? new GameObject(name);
+    }
+
+    private static Vector3 ParseVector(string text)
+    {
+        float[] xyz = Array.ConvertAll(text.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries),
+            v => float.Parse(v, CultureInfo.InvariantCulture));
+        return new Vector3(xyz[0], xyz[1], xyz[2]);
     }
 
     private static Type ResolveType(string typeName)

@@ -146,7 +146,8 @@ public class UIBase : MonoBehaviour
     }
 
     /// <summary>
-    /// Calls this UIBase's listeners on that element; true when there was one.
+    /// Calls this UIBase's listeners on that element; true when there was one. A listener's exception is logged
+    /// and input goes on, as in Unity.
     /// </summary>
     internal bool Handle(GameObject element, InputUIEventType type)
     {
@@ -157,15 +158,22 @@ public class UIBase : MonoBehaviour
             {
                 continue;
             }
-            if (type == InputUIEventType.Click && listener.onClick != null)
+            try
             {
-                handled = true;
-                listener.onClick(new InputUIOnClickEvent { m_pram = listener.pram });
+                if (type == InputUIEventType.Click && listener.onClick != null)
+                {
+                    handled = true;
+                    listener.onClick(new InputUIOnClickEvent { m_pram = listener.pram });
+                }
+                else if (type != InputUIEventType.Click && listener.onLongPress != null)
+                {
+                    handled = true;
+                    listener.onLongPress(new InputUILongPressEvent { m_LongPressType = type });
+                }
             }
-            else if (type != InputUIEventType.Click && listener.onLongPress != null)
+            catch (Exception e)
             {
-                handled = true;
-                listener.onLongPress(new InputUILongPressEvent { m_LongPressType = type });
+                Debug.LogError(e);
             }
         }
         return handled;
