@@ -1,6 +1,8 @@
 // Stand-in for the UpArpu ad SDK (an ad network, not to be had here). A placement is not ready until it is
 // loaded; a load fills it on a later frame and tells the listener; showing plays at once (start, end, closed,
-// with the reward for a rewarded video) and empties the placement until the next load.
+// with the reward for a rewarded video) and empties the placement until the next load. The environment
+// variable UPARPU_NO_FILL names placement ids, separated by commas, whose loads never fill: on the frame a fill
+// would come, the listener hears that the load failed.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -10,6 +12,7 @@ namespace UpArpuAds.Api
     public interface UpArpuRewardedVideoListener
     {
         void onRewardedVideoAdLoaded(string unitId);
+        void onRewardedVideoAdLoadFail(string unitId, string code, string message);
         void onRewardedVideoAdPlayStart(string unitId);
         void onRewardedVideoAdPlayEnd(string unitId);
         void onRewardedVideoAdPlayFail(string unitId, string code, string message);
@@ -19,6 +22,7 @@ namespace UpArpuAds.Api
     public interface UpArpuInterstitialAdListener
     {
         void onInterstitialAdLoad(string unitId);
+        void onInterstitialAdLoadFail(string unitId, string code, string message);
         void onInterstitialAdShow(string unitId);
         void onInterstitialAdFailedToShow(string unitId);
         void onInterstitialAdClose(string unitId);
@@ -37,7 +41,8 @@ namespace UpArpuAds.Api
 
         public void loadVideoAd(string placementId, Dictionary<string, string> extra)
         {
-            m_placements.Load(placementId, () => m_listener.onRewardedVideoAdLoaded(placementId));
+            m_placements.Load(placementId, () => m_listener.onRewardedVideoAdLoaded(placementId),
+                () => m_listener.onRewardedVideoAdLoadFail(placementId, AdPlacements.NoFillCode, AdPlacements.NoFillMessage));
         }
 
         public bool hasAdReady(string placementId)
@@ -72,7 +77,8 @@ namespace UpArpuAds.Api
 
         public void loadInterstitialAd(string placementId, Dictionary<string, string> extra)
         {
-            m_placements.Load(placementId, () => m_listener.onInterstitialAdLoad(placementId));
+            m_placements.Load(placementId, () => m_listener.onInterstitialAdLoad(placementId),
+                () => m_listener.onInterstitialAdLoadFail(placementId, AdPlacements.NoFillCode, AdPlacements.NoFillMessage));
         }
 
         public bool hasInterstitialAdReady(string placementId)
@@ -94,14 +100,23 @@ namespace UpArpuAds.Api
     }
 
     /// <summary>
-    /// Which placements are loaded; loads asked for are filled by AdLoader on a later frame.
+    /// Which placements are loaded; loads asked for are filled (or, for a placement named in UPARPU_NO_FILL,
+    /// failed) by AdLoader on a later frame.
     /// </summary>
     internal class AdPlacements
     {
+        public const string NoFillCode = "3";
+        public const string NoFillMessage = "no fill";
         private readonly HashSet<string> m_ready = new HashSet<string>();
 
-        public void Load(string placementId, Action onLoaded)
+        public void Load(string placementId, Action onLoaded, Action onFailed)
         {
+            string noFill = Environment.GetEnvironmentVariable("UPARPU_NO_FILL") ?? "";
+            if (Array.IndexOf(noFill.Split(','), placementId) >= 0)
+            {
+                AdLoader.Queue(onFailed);
+                return;
+            }
             AdLoader.Queue(() =>
             {
                 if (m_ready.Add(placementId))
