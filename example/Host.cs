@@ -32,7 +32,12 @@ public static class Host
             case "quit":
                 return null;
             case "wait":
-                Wait(float.Parse(name, CultureInfo.InvariantCulture));
+                float seconds;
+                if (!float.TryParse(name, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
+                {
+                    goto default;
+                }
+                Wait(seconds);
                 return "";
             case "show":
                 return Show();
@@ -41,7 +46,11 @@ public static class Host
             case "release":
                 return Touched(UIManager.Touch(InputUIEventType.PressUp, name), name);
             case "click":
-                int index = words.Length > 2 ? int.Parse(words[2], CultureInfo.InvariantCulture) : 1;
+                int index = 1;
+                if (words.Length > 2 && !int.TryParse(words[2], NumberStyles.Integer, CultureInfo.InvariantCulture, out index))
+                {
+                    goto default;
+                }
                 return Touched(UIManager.Touch(InputUIEventType.Click, name, index), name);
             case "type":
                 GameObject field = UIManager.FindInput(name);

@@ -265,7 +265,7 @@ public class ChooseSkinWindow : UIWindowBase
 
             Debug.Log("尝试显示获取金币激励");
             int cioncount = getCionShowTime();
-            if (cioncount < 4 && UparpuRVideoAdHelper.isGetCoinRVReady())
+            if (cioncount < PlayerModel.GetOtherCfgItem("dv_coin_times").GetInt("value") && UparpuRVideoAdHelper.isGetCoinRVReady())
             {
                 UparpuRVideoAdHelper.showGetCoinRVideo(onVideoEnd);
             }

@@ -10,6 +10,7 @@ public class GameWindow : UIWindowBase
     {
         GlobalEvent.RemoveEvent(Enums.Game.ChangeBigLevel, Update_BigLevel_Text);
         GlobalEvent.RemoveEvent(Enums.Game.ChangeSmallLevel, Update_SmallLevel_Text);
+        GlobalEvent.RemoveEvent(Enums.Game.ChangeSmallLevel_max, Update_SmallLevel_Text_toMax);
         GlobalEvent.RemoveEvent(Enums.Game.Update_Score, Update_Score);
 
         GlobalEvent.RemoveEvent(Enums.PlayerProperty.ChangeGold, Update_PlayerProperty);
@@ -191,6 +192,7 @@ public class GameWindow : UIWindowBase
     {
         bool musicable = PlayerModel.GetMusic();
         PlayerModel.SetMusic(!musicable);
+        Update_Btns();
     }
 
     private void Btn_setting(InputUIOnClickEvent e = null) {

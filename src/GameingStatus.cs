@@ -13,6 +13,11 @@ public class GameingStatus : IApplicationStatus
         GlobalEvent.RemoveEvent(Enums.Game.Relife, Relife);
         GlobalEvent.RemoveEvent(Enums.Game.Lost, Lost);
         GlobalEvent.RemoveEvent(Enums.Game.Win, Win);
+        GlobalEvent.RemoveEvent(Enums.Game.BeginGame, BeginLevel);
+        GlobalEvent.RemoveEvent(Enums.Game.levelLos, LevLost);
+        GlobalEvent.RemoveEvent(Enums.Game.levelWin, LevWin);
+        GlobalEvent.RemoveEvent(Enums.Game.Relifed, Relifed);
+        GlobalEvent.RemoveEvent(Enums.Game.ADRelife, AdRevive);
 
         LoadManager.GetInstance().UnLoadRes(res);
     }

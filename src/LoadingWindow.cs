@@ -134,10 +134,12 @@ public class LoadingWindow : UIWindowBase
 
         p = 0;
         lsres = res;
-        reslen = res.Count;
+        reslen = res != null ? res.Count : 0;
         gols = new List<GameObject>();
 
-        if (lsres != null)
+        if (lsres != null && reslen > 0)
             doloading(res[p]);
+        else
+            Progressing(new LoadState { progress = 1, isDone = true });
     }
 }

@@ -12,6 +12,10 @@ public class SceneWindow : UIWindowBase
     private float Efx_movetime = 0.2f;
     private float Efx_alphatime = 1f;
     private int fly_eff = 1;
+    private TimerEvent GameTimer;
+    private TimerEvent CoinTimer;
+    private EventHandle FlyHandle;
+    private EventHandle FlyEndHandle;
 
     public SceneWindow()
     {
@@ -24,6 +28,15 @@ public class SceneWindow : UIWindowBase
         GlobalEvent.RemoveEvent((System.Enum) Enums.Game.Lost, new EventHandle(this.Lost));
         GlobalEvent.RemoveEvent((System.Enum) Enums.Game.Restart, new EventHandle(this.Restart));
         GlobalEvent.RemoveEvent((System.Enum) Enums.PlayerProperty.ChangeGold, new EventHandle(this.Update_PlayerProperty));
+        Timer.DestroyTimer(this.GameTimer);
+        Timer.DestroyTimer(this.CoinTimer);
+        GlobalEvent.RemoveEvent((System.Enum) ClickEvent.ON_FLY, this.FlyHandle);
+        GlobalEvent.RemoveEvent((System.Enum) ClickEvent.ON_FLY_END, this.FlyEndHandle);
+        GlobalEvent.RemoveEvent((System.Enum) Enums.Game.EFX_COOL, new EventHandle(this.fun_EFX_COOL));
+        GlobalEvent.RemoveEvent((System.Enum) Enums.Game.EFX_WON, new EventHandle(this.fun_EFX_WON));
+        GlobalEvent.RemoveEvent((System.Enum) Enums.Game.EFX_AMA, new EventHandle(this.fun_EFX_AMA));
+        GlobalEvent.RemoveEvent((System.Enum) Enums.Game.Update_Score, new EventHandle(this.fun_MoreGetCheck));
+        GlobalEvent.RemoveEvent((System.Enum) Enums.Game.ResetScore, new EventHandle(this.fun_ResetScore));
     }
 
     public override void OnOpen()
@@ -39,10 +52,10 @@ public class SceneWindow : UIWindowBase
         this.AddLongPressListener("touch", new InputEventHandle<InputUILongPressEvent>(this.OneTouchLong));
         this.AddOnClickListener("btn_skin", new InputEventHandle<InputUIOnClickEvent>(this.Btn_skin));
         this.IsLongPress = false;
-        Timer.AddTimer(0.1f, false, 999999, "game_time", new TimerCallBack(this.Game_100MS));
-        Timer.AddTimer(0.02f, false, 999999, "auto_coin", new TimerCallBack(this.Game_20MS));
-        GlobalEvent.AddEvent((System.Enum) ClickEvent.ON_FLY, (EventHandle) (a => this.GetGameObject("fly_eff").SetActive(true)));
-        GlobalEvent.AddEvent((System.Enum) ClickEvent.ON_FLY_END, (EventHandle) (a => this.GetGameObject("fly_eff").SetActive(false)));
+        this.GameTimer = Timer.AddTimer(0.1f, false, 999999, "game_time", new TimerCallBack(this.Game_100MS));
+        this.CoinTimer = Timer.AddTimer(0.02f, false, 999999, "auto_coin", new TimerCallBack(this.Game_20MS));
+        GlobalEvent.AddEvent((System.Enum) ClickEvent.ON_FLY, this.FlyHandle = (EventHandle) (a => this.GetGameObject("fly_eff").SetActive(true)));
+        GlobalEvent.AddEvent((System.Enum) ClickEvent.ON_FLY_END, this.FlyEndHandle = (EventHandle) (a => this.GetGameObject("fly_eff").SetActive(false)));
         GlobalEvent.AddEvent((System.Enum) Enums.Game.EFX_COOL, new EventHandle(this.fun_EFX_COOL));
         GlobalEvent.AddEvent((System.Enum) Enums.Game.EFX_WON, new EventHandle(this.fun_EFX_WON));
         GlobalEvent.AddEvent((System.Enum) Enums.Game.EFX_AMA, new EventHandle(this.fun_EFX_AMA));

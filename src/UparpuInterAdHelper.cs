@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using GameAnalyticsSDK;
 using UpArpuAds.Api;
@@ -194,7 +195,7 @@ public class UparpuInterAdHelper
 
 public class UparpuInterListener : UpArpuInterstitialAdListener
 {
-    private int requesttime_error = 0;
+    private Dictionary<string, int> requesttime_error = new Dictionary<string, int>();
 
     public void onInterstitialAdClick(string unitId)
     {
@@ -227,14 +228,16 @@ public class UparpuInterListener : UpArpuInterstitialAdListener
     public void onInterstitialAdLoad(string unitId)
     {
         Debug.LogError("onInterstitialAdLoad--->" + unitId);
-        requesttime_error = 0;
+        requesttime_error[unitId] = 0;
     }
 
     public void onInterstitialAdLoadFail(string unitId, string code, string message)
     {
         Debug.LogError("onInterstitialAdFailedToPlayVideo--->" + unitId + "code:" + code + " msg:" + message);
-        if (requesttime_error > 20) return;//超过20次强制不在继续请求
-        requesttime_error++;
+        int tries;
+        requesttime_error.TryGetValue(unitId, out tries);
+        if (tries > 20) return;//超过20次强制不在继续请求
+        requesttime_error[unitId] = tries + 1;
         UparpuInterAdHelper.baseLoadInterByID(unitId);
     }
 

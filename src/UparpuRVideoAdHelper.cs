@@ -214,18 +214,20 @@ public class UparpuRVideoAdHelper
 
 public class UparpuRvideoListener : UpArpuRewardedVideoListener
 {
-    private int requesttime_error = 0;
+    private Dictionary<string, int> requesttime_error = new Dictionary<string, int>();
     public void onRewardedVideoAdLoaded(string unitId)
     {
         Debug.Log("onRewardedVideoAdLoaded --" + unitId);
-        requesttime_error = 0;
+        requesttime_error[unitId] = 0;
     }
 
     public void onRewardedVideoAdLoadFail(string unitId, string code, string message)
     {
         Debug.LogError("onRewardedVideoAdLoaded --" + unitId + " message :" + message);
-        if (requesttime_error > 20) return;//超过20次强制不在继续请求
-        requesttime_error++;
+        int tries;
+        requesttime_error.TryGetValue(unitId, out tries);
+        if (tries > 20) return;//超过20次强制不在继续请求
+        requesttime_error[unitId] = tries + 1;
         UparpuRVideoAdHelper.baseLoadRVideo(unitId);
     }
 

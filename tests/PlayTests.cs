@@ -49,6 +49,8 @@ public class PlayTests
     {
         Launch();
         Fire();
+        // A reopened scene window counts each coin once.
+        UIManager.OpenUIWindow("SceneWindow");
         Assert.Equal("", EffectsShown(4));
         Assert.Equal("moreget_cool", EffectsShown(5));
         Assert.Equal("moreget_won", EffectsShown(11));

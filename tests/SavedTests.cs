@@ -25,6 +25,8 @@ public class SavedTests
         Assert.Equal("", Host.Execute("click btn_sound_open"));
         Assert.Equal(0f, AudioManager.s_SoundVolume);
         Assert.Equal(0f, AudioManager.s_MusicVolume);
+        AssertShown(game, "btn_sound_close");
+        AssertHidden(game, "btn_sound_open");
         Assert.Equal("", Host.Execute("click btn_shake_open"));
         Assert.False(VibrateTool.isonvibrate);
         AssertShown(game, "btn_shake_close");
