@@ -23,44 +23,44 @@ public class SceneWindow : UIWindowBase
 
     public override void OnClose()
     {
-        GlobalEvent.RemoveEvent((System.Enum) Enums.Game.StartGame, new EventHandle(this.StartGame));
-        GlobalEvent.RemoveEvent((System.Enum) Enums.Game.Win, new EventHandle(this.Win));
-        GlobalEvent.RemoveEvent((System.Enum) Enums.Game.Lost, new EventHandle(this.Lost));
-        GlobalEvent.RemoveEvent((System.Enum) Enums.Game.Restart, new EventHandle(this.Restart));
-        GlobalEvent.RemoveEvent((System.Enum) Enums.PlayerProperty.ChangeGold, new EventHandle(this.Update_PlayerProperty));
+        GlobalEvent.RemoveEvent(Enums.Game.StartGame, this.StartGame);
+        GlobalEvent.RemoveEvent(Enums.Game.Win, this.Win);
+        GlobalEvent.RemoveEvent(Enums.Game.Lost, this.Lost);
+        GlobalEvent.RemoveEvent(Enums.Game.Restart, this.Restart);
+        GlobalEvent.RemoveEvent(Enums.PlayerProperty.ChangeGold, this.Update_PlayerProperty);
         Timer.DestroyTimer(this.GameTimer);
         Timer.DestroyTimer(this.CoinTimer);
-        GlobalEvent.RemoveEvent((System.Enum) ClickEvent.ON_FLY, this.FlyHandle);
-        GlobalEvent.RemoveEvent((System.Enum) ClickEvent.ON_FLY_END, this.FlyEndHandle);
-        GlobalEvent.RemoveEvent((System.Enum) Enums.Game.EFX_COOL, new EventHandle(this.fun_EFX_COOL));
-        GlobalEvent.RemoveEvent((System.Enum) Enums.Game.EFX_WON, new EventHandle(this.fun_EFX_WON));
-        GlobalEvent.RemoveEvent((System.Enum) Enums.Game.EFX_AMA, new EventHandle(this.fun_EFX_AMA));
-        GlobalEvent.RemoveEvent((System.Enum) Enums.Game.Update_Score, new EventHandle(this.fun_MoreGetCheck));
-        GlobalEvent.RemoveEvent((System.Enum) Enums.Game.ResetScore, new EventHandle(this.fun_ResetScore));
+        GlobalEvent.RemoveEvent(ClickEvent.ON_FLY, this.FlyHandle);
+        GlobalEvent.RemoveEvent(ClickEvent.ON_FLY_END, this.FlyEndHandle);
+        GlobalEvent.RemoveEvent(Enums.Game.EFX_COOL, this.fun_EFX_COOL);
+        GlobalEvent.RemoveEvent(Enums.Game.EFX_WON, this.fun_EFX_WON);
+        GlobalEvent.RemoveEvent(Enums.Game.EFX_AMA, this.fun_EFX_AMA);
+        GlobalEvent.RemoveEvent(Enums.Game.Update_Score, this.fun_MoreGetCheck);
+        GlobalEvent.RemoveEvent(Enums.Game.ResetScore, this.fun_ResetScore);
     }
 
     public override void OnOpen()
     {
         GameAnalytics.Initialize();
         GameAnalytics.NewDesignEvent("start_game");
-        GlobalEvent.AddEvent((System.Enum) Enums.Game.StartGame, new EventHandle(this.StartGame));
-        GlobalEvent.AddEvent((System.Enum) Enums.Game.Win, new EventHandle(this.Win));
-        GlobalEvent.AddEvent((System.Enum) Enums.Game.Lost, new EventHandle(this.Lost));
-        GlobalEvent.AddEvent((System.Enum) Enums.Game.Restart, new EventHandle(this.Restart));
-        GlobalEvent.AddEvent((System.Enum) Enums.PlayerProperty.ChangeGold, new EventHandle(this.Update_PlayerProperty));
-        this.Update_PlayerProperty((object[]) null);
-        this.AddLongPressListener("touch", new InputEventHandle<InputUILongPressEvent>(this.OneTouchLong));
-        this.AddOnClickListener("btn_skin", new InputEventHandle<InputUIOnClickEvent>(this.Btn_skin));
+        GlobalEvent.AddEvent(Enums.Game.StartGame, this.StartGame);
+        GlobalEvent.AddEvent(Enums.Game.Win, this.Win);
+        GlobalEvent.AddEvent(Enums.Game.Lost, this.Lost);
+        GlobalEvent.AddEvent(Enums.Game.Restart, this.Restart);
+        GlobalEvent.AddEvent(Enums.PlayerProperty.ChangeGold, this.Update_PlayerProperty);
+        this.Update_PlayerProperty();
+        this.AddLongPressListener("touch", this.OneTouchLong);
+        this.AddOnClickListener("btn_skin", this.Btn_skin);
         this.IsLongPress = false;
-        this.GameTimer = Timer.AddTimer(0.1f, false, 999999, "game_time", new TimerCallBack(this.Game_100MS));
-        this.CoinTimer = Timer.AddTimer(0.02f, false, 999999, "auto_coin", new TimerCallBack(this.Game_20MS));
-        GlobalEvent.AddEvent((System.Enum) ClickEvent.ON_FLY, this.FlyHandle = (EventHandle) (a => this.GetGameObject("fly_eff").SetActive(true)));
-        GlobalEvent.AddEvent((System.Enum) ClickEvent.ON_FLY_END, this.FlyEndHandle = (EventHandle) (a => this.GetGameObject("fly_eff").SetActive(false)));
-        GlobalEvent.AddEvent((System.Enum) Enums.Game.EFX_COOL, new EventHandle(this.fun_EFX_COOL));
-        GlobalEvent.AddEvent((System.Enum) Enums.Game.EFX_WON, new EventHandle(this.fun_EFX_WON));
-        GlobalEvent.AddEvent((System.Enum) Enums.Game.EFX_AMA, new EventHandle(this.fun_EFX_AMA));
-        GlobalEvent.AddEvent((System.Enum) Enums.Game.Update_Score, new EventHandle(this.fun_MoreGetCheck));
-        GlobalEvent.AddEvent((System.Enum) Enums.Game.ResetScore, new EventHandle(this.fun_ResetScore));
+        this.GameTimer = Timer.AddTimer(0.1f, false, 999999, "game_time", this.Game_100MS);
+        this.CoinTimer = Timer.AddTimer(0.02f, false, 999999, "auto_coin", this.Game_20MS);
+        GlobalEvent.AddEvent(ClickEvent.ON_FLY, this.FlyHandle = a => this.GetGameObject("fly_eff").SetActive(true));
+        GlobalEvent.AddEvent(ClickEvent.ON_FLY_END, this.FlyEndHandle = a => this.GetGameObject("fly_eff").SetActive(false));
+        GlobalEvent.AddEvent(Enums.Game.EFX_COOL, this.fun_EFX_COOL);
+        GlobalEvent.AddEvent(Enums.Game.EFX_WON, this.fun_EFX_WON);
+        GlobalEvent.AddEvent(Enums.Game.EFX_AMA, this.fun_EFX_AMA);
+        GlobalEvent.AddEvent(Enums.Game.Update_Score, this.fun_MoreGetCheck);
+        GlobalEvent.AddEvent(Enums.Game.ResetScore, this.fun_ResetScore);
         this.SavePerTime = DataManager.GetData("other_config").GetLineFromKey("absorb_time").GetFloat("value");
         this.SetActive("btn_ad", false);
     }
@@ -83,12 +83,12 @@ public class SceneWindow : UIWindowBase
     private void MoreGetEfx(GameObject go)
     {
         go.SetActive(true);
-        AnimSystem.UguiAlpha(go, new float?(0.0f), 0.0f, 0.01f);
+        AnimSystem.UguiAlpha(go, 0.0f, 0.0f, 0.01f);
         go.transform.localPosition = this.Efx_pos;
         AnimSystem.StopAnim(go, false);
-        AnimSystem.UguiAlpha(go, new float?(0.0f), 1f, this.Efx_movetime);
-        AnimSystem.Move(go, new Vector3?(go.transform.localPosition), go.transform.localPosition + this.Efx_pos_move, 0.0f, this.Efx_movetime);
-        Timer.DelayCallBack(this.Efx_movetime + 0.8f, (TimerCallBack) (b => AnimSystem.UguiAlpha(go, new float?(1f), 0.01f, this.Efx_alphatime * 0.3f)), new object[0]);
+        AnimSystem.UguiAlpha(go, 0.0f, 1f, this.Efx_movetime);
+        AnimSystem.Move(go, go.transform.localPosition, go.transform.localPosition + this.Efx_pos_move, 0.0f, this.Efx_movetime);
+        Timer.DelayCallBack(this.Efx_movetime + 0.8f, b => AnimSystem.UguiAlpha(go, 1f, 0.01f, this.Efx_alphatime * 0.3f));
     }
 
     private void fun_MoreGetCheck(object[] args = null)
@@ -116,10 +116,10 @@ public class SceneWindow : UIWindowBase
 
     public void Game_20MS(object[] l_objs)
     {
-        if (!this.IsLongPress || (double) UnityEngine.Time.realtimeSinceStartup - (double) this.StartTouchTime < (double) this.SavePerTime)
+        if (!this.IsLongPress || UnityEngine.Time.realtimeSinceStartup - this.StartTouchTime < this.SavePerTime)
             return;
         this.StartTouchTime = UnityEngine.Time.realtimeSinceStartup;
-        GlobalEvent.DispatchEvent((System.Enum) ClickEvent.ON_CLICK);
+        GlobalEvent.DispatchEvent(ClickEvent.ON_CLICK);
     }
 
     private void OneTouchLong(InputUILongPressEvent e)
@@ -135,41 +135,41 @@ public class SceneWindow : UIWindowBase
                 this.StartTouchTime = 0.0f;
                 this.IsLongPress = true;
                 this.CoinCount = 0;
-                GlobalEvent.DispatchEvent((System.Enum) Enums.Game.TOUCH_START);
+                GlobalEvent.DispatchEvent(Enums.Game.TOUCH_START);
             }
             if (e.m_LongPressType != InputUIEventType.PressUp)
                 return;
-            if ((double) UnityEngine.Time.realtimeSinceStartup - (double) this.StartTouchTime >= (double) this.SavePerTime)
+            if (UnityEngine.Time.realtimeSinceStartup - this.StartTouchTime >= this.SavePerTime)
             {
                 this.StartTouchTime = UnityEngine.Time.realtimeSinceStartup;
-                GlobalEvent.DispatchEvent((System.Enum) ClickEvent.ON_CLICK);
+                GlobalEvent.DispatchEvent(ClickEvent.ON_CLICK);
             }
             this.IsLongPress = false;
             if (this.CoinCount >= 21)
             {
                 AudioManager.PlaySound2D("effect");
-                GlobalEvent.DispatchEvent((System.Enum) Enums.Game.EFX_AMA);
+                GlobalEvent.DispatchEvent(Enums.Game.EFX_AMA);
             }
             else if (this.CoinCount >= 11)
             {
                 AudioManager.PlaySound2D("effect");
-                GlobalEvent.DispatchEvent((System.Enum) Enums.Game.EFX_WON);
+                GlobalEvent.DispatchEvent(Enums.Game.EFX_WON);
             }
             else if (this.CoinCount >= 5)
             {
                 AudioManager.PlaySound2D("effect");
-                GlobalEvent.DispatchEvent((System.Enum) Enums.Game.EFX_COOL);
+                GlobalEvent.DispatchEvent(Enums.Game.EFX_COOL);
             }
             this.CoinCount = 0;
-            UnityEngine.Debug.Log((object) "TOUCH_END=========");
-            GlobalEvent.DispatchEvent((System.Enum) Enums.Game.TOUCH_END);
+            UnityEngine.Debug.Log("TOUCH_END=========");
+            GlobalEvent.DispatchEvent(Enums.Game.TOUCH_END);
         }
     }
 
     private void OneTouch(InputUIOnClickEvent e)
     {
-        UnityEngine.Debug.Log((object) "单次点击==");
-        GlobalEvent.DispatchEvent((System.Enum) ClickEvent.ON_CLICK);
+        UnityEngine.Debug.Log("单次点击==");
+        GlobalEvent.DispatchEvent(ClickEvent.ON_CLICK);
     }
 
     public override void OnRefresh()
