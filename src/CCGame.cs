@@ -319,8 +319,8 @@ public class CCGame{
 	}
 	public int GetCoinPer(){  //获取金币进度
 		int AllMiniCount = GetMiniStageCount ();
-		int currCount = (GameModel.GetSmallStageId () - 1) * 36 + NowCoin;
-		int allMaxCount = AllMiniCount * 36;
+		int currCount = (GameModel.GetSmallStageId () - 1) * MaxCoin + NowCoin;
+		int allMaxCount = AllMiniCount * MaxCoin;
 
 		Debug.Log ("关卡 "+GameModel.GetSmallStageId ()+" 总关卡 "+AllMiniCount);
 		Debug.Log ("金币 "+currCount+" "+allMaxCount);
@@ -340,7 +340,7 @@ public class CCGame{
 
 		Texture t = Resources.Load(StageInfo [GameModel.GetBigStageId ()].CoinTex, typeof(Texture)) as Texture;
 
-		for (int i = 1; i <= 36; i++) {
+		for (int i = 1; i <= MaxCoin; i++) {
 			GameObject OneCoin = GameObjectManager.CreateGameObjectByPool ("gold", all_coin);
 			OneCoin.GetComponent<Renderer> ().material.mainTexture = t;
 			OneCoin.transform.localPosition = CoinPosConfig[i];
@@ -452,7 +452,7 @@ public class CCGame{
 		}
 		InsideSpeed += InsideLittleStepSpeed;
 		TestRunLong += InsideSpeed*0.2f;
-		AnimSystem.Rotate (Island_nei, Island_nei.transform.localEulerAngles, Island_nei.transform.localEulerAngles+new Vector3(0,InsideSpeed*0.2f,0),0.2f,0,true,InterpType.Default,false,RepeatType.Once,1,(AnimCallBack)delegate(object[] a1){
+		AnimSystem.Rotate (Island_nei, Island_nei.transform.localEulerAngles, Island_nei.transform.localEulerAngles+new Vector3(0,InsideSpeed*0.2f,0),0.2f,0,true,InterpType.Default,false,RepeatType.Once,1,delegate(object[] a1){
 			InsideLittleStep ++;
 			if(InsideLittleStep >= InsideLittleStepCount){
 				InsideLittleStep = 0;
@@ -476,7 +476,7 @@ public class CCGame{
 		}
 		OutsideSpeed += OutsideLittleStepSpeed;
 
-		AnimSystem.Rotate (Island_wai, Island_wai.transform.localEulerAngles, Island_wai.transform.localEulerAngles+new Vector3(0,OutsideSpeed*0.2f,0),0.2f,0,true,InterpType.Default,false,RepeatType.Once,1,(AnimCallBack)delegate(object[] a1){
+		AnimSystem.Rotate (Island_wai, Island_wai.transform.localEulerAngles, Island_wai.transform.localEulerAngles+new Vector3(0,OutsideSpeed*0.2f,0),0.2f,0,true,InterpType.Default,false,RepeatType.Once,1,delegate(object[] a1){
 			OutsideLittleStep ++;
 			if(OutsideLittleStep >= OutsideLittleStepCount){
 				OutsideLittleStep = 0;
@@ -493,8 +493,7 @@ public class CCGame{
 		Debug.Log ("测试 大关 "+daguan_id+" 小关 "+xiaoguan_id);
 		GameModel.SetBigStageId(int.Parse(daguan_id));
 		GameModel.SetSmallStageId(int.Parse(xiaoguan_id));
-		DataTable dt = DataManager.ReGetData ("level_config");
-		string lll = dt.GetLineFromKey ("1").GetString ("position_1");
+		DataManager.ReGetData ("level_config");
 		IsGameing = false;
 
 		CompStageInfo ();
@@ -555,7 +554,6 @@ public class CCGame{
 					var evn = mlist [l];
 					if (l == 0) {  //第一个作为基础速度
 						RingRot.BaseSpeed = evn.GetInt ("initial_speed");
-						;
 					}
 					RingRot.RotTime.Add (evn.GetFloat ("time_max") - evn.GetFloat ("time_min"));
 					RingRot.AddSpeed.Add (evn.GetInt ("final_speed") * 1f);
@@ -584,7 +582,6 @@ public class CCGame{
 					var evn = mlist [l];
 					if (l == 0) {  //第一个作为基础速度
 						RingRot.BaseSpeed = evn.GetInt ("initial_speed");
-						;
 					}
 					RingRot.RotTime.Add (evn.GetFloat ("time_max") - evn.GetFloat ("time_min"));
 					RingRot.AddSpeed.Add (evn.GetInt ("final_speed") * 1f);
@@ -725,8 +722,8 @@ public class CCGame{
 					MoveCloseCoin.SetActive (false);	
 				});
 
-				if(NowCoinIndex <= 35){
-					for (int i = NowCoinIndex; i < 36; i++) {
+				if(NowCoinIndex < MaxCoin){
+					for (int i = NowCoinIndex; i < MaxCoin; i++) {
 						var Tmp_Coin = AllCoin [i];
 						AnimSystem.Move (Tmp_Coin, Tmp_Coin.transform.localPosition, AllCoinPos[i-NowCoinIndex], 0f, 0.1f);
 					}
