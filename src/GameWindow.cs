@@ -27,7 +27,7 @@ public class GameWindow : UIWindowBase
     {
         if (firstTime)
         {
-            GameAnalytics.NewDesignEvent("skin_count", (float)PlayerModel.GetAllOwnSkin());
+            GameAnalytics.NewDesignEvent("skin_count", PlayerModel.GetAllOwnSkin());
             firstTime = false;
         }
         GlobalEvent.AddEvent(Enums.Game.ChangeBigLevel, Update_BigLevel_Text);

@@ -82,18 +82,16 @@ public class GameingStatus : IApplicationStatus
             GameModel.GetSmallStageId().ToString(), tskin);
         
         int nscenelv = GameModel.GetSmallStageId();
-        int ngamelv=GameModel.GetSmallStageId();
-        int nmodlv=GameModel.GetBigStageId();
 
         Debug.Log("GameModel.GetSmallStageId() = "+ nscenelv);
         
         Debug.LogError("BeginLevel---- "+ nscenelv);
          
-        int showadid = GameModel.GetSmallStageId();
-        int showadid2 = GameModel.GetBigStageId();
+        int smallStageId = GameModel.GetSmallStageId();
+        int bigStageId = GameModel.GetBigStageId();
 
-        Debug.Log("小关继续 ("+showadid2+")("+showadid+")");
-        if(showadid == 1){
+        Debug.Log("小关继续 ("+bigStageId+")("+smallStageId+")");
+        if(smallStageId == 1){
         }
         else{
 			try{

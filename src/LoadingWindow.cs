@@ -113,7 +113,7 @@ public class LoadingWindow : UIWindowBase
             gols.Add(a);
             p++;
             LoadState load = new LoadState();
-            load.progress = (float)p / (float)reslen;
+            load.progress = (float)p / reslen;
             if (load.progress >= 1)
             {
                 load.isDone = true;

@@ -170,7 +170,6 @@ public class PlayerModel
         int ncount=re.Count;
         for(int index=0;index<ncount;index++){
             SingleData sd_temp = sd.GetLineFromKey(re[index]);
-            int coin = sd_temp.GetInt("coin");
             bool had = HaveSkin(sd_temp.GetInt("ID"));
             
             if (had && GetTrySkinID() != sd_temp.GetInt("ID")){
