@@ -15,12 +15,12 @@ public class WinWindow : UIWindowBase
     public override void OnOpen()
     {
         this.isOpen = true;
-        LanStrInfo lan1 = LanguageManager.GetLan(1003);
-        this.SetText("txt_level", string.Format(lan1.str, GameModel.GetBigStageId()));
+        LanStrInfo lanLevel = LanguageManager.GetLan(1003);
+        this.SetText("txt_level", string.Format(lanLevel.str, GameModel.GetBigStageId()));
         this.SetText("txt_score_num", string.Format("{0}", CCGame.GetInstence().GetScore()));
         this.SetText("txt_best_num", string.Format("{0}", GameModel.GetMaxScore()));
         this.SetText("txt_coin", string.Format("{0}", PlayerModel.GetGold()));
-        this.GetText("txt_level").font = lan1.the_font;
+        this.GetText("txt_level").font = lanLevel.the_font;
         this.AddOnClickListener("btn_next", Btn_next);
     }
 
